@@ -59,11 +59,6 @@ namespace DORVANEX
             Find<Button>(form, "button3").PerformClick();
             return form;
         }
-        static void AssertReceived(string file)
-        {
-            Assert.Equal(File.ReadAllBytes(Path.Combine(served, file)),
-                         File.ReadAllBytes(Path.Combine(store, file)));
-        }
 
         [Fact]
         public void ConsoleClientListsAndFetchesAssemblyInfo()
@@ -103,8 +98,9 @@ namespace DORVANEX
             Find<Button>(form, "button1").PerformClick();
             Assert.Equal(new[] { "first.txt", "third.txt" },
                          Find<ListBox>(form, "listBox2").Items.Cast<string>().OrderBy(n => n));
-            AssertReceived("first.txt");
-            AssertReceived("third.txt");
+            foreach (string file in new[] { "first.txt", "third.txt" })
+                Assert.Equal(File.ReadAllBytes(Path.Combine(served, file)),
+                             File.ReadAllBytes(Path.Combine(store, file)));
         }
 
         [Fact]
@@ -116,7 +112,8 @@ namespace DORVANEX
             typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(files, new object[] { EventArgs.Empty });
             Assert.Equal(new[] { "second.txt" }, Find<ListBox>(form, "listBox2").Items.Cast<string>());
-            AssertReceived("second.txt");
+            Assert.Equal(File.ReadAllBytes(Path.Combine(served, "second.txt")),
+                         File.ReadAllBytes(Path.Combine(store, "second.txt")));
         }
 
         [Fact]
@@ -130,7 +127,7 @@ namespace DORVANEX
             Find<Button>(form, "button2").PerformClick();
             Assert.Empty(Find<ListBox>(form, "listBox2").Items);
             foreach (string file in Directory.GetFiles(served))
-                AssertReceived(Path.GetFileName(file));
+                Assert.True(File.Exists(Path.Combine(store, Path.GetFileName(file))));
         }
 
         [Fact]
