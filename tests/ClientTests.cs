@@ -31,7 +31,10 @@ namespace DORVANEX
             foreach (IChannel chan in ChannelServices.RegisteredChannels)
                 ChannelServices.UnregisterChannel(chan);
             if (server != null)
+            {
                 server.Kill();
+                server.WaitForExit();
+            }
         }
         static Process Run(string dir, string exe)
         {
