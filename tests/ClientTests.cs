@@ -84,7 +84,19 @@ namespace DORVANEX
         [Fact]
         public void FormConnectListsServerFiles()
         {
-            Form1 form = Connect();
+            // With the server down connect fails; its message boxes are closed,
+            // then connect succeeds once the server is up.
+            Form1 form = new Form1();
+            form.Show();
+            Timer closer = new Timer { Interval = 100 };
+            closer.Tick += (s, e) => { foreach (Form box in Application.OpenForms.Cast<Form>().ToArray())
+                                           if (box != form) box.Close(); };
+            closer.Start();
+            Find<Button>(form, "button3").PerformClick();
+            Assert.Empty(Find<ListBox>(form, "listBox1").Items);
+            StartServer();
+            Find<Button>(form, "button3").PerformClick();
+            closer.Stop();
             Assert.Equal("localhost", Find<TextBox>(form, "textBox1").Text);
             Assert.Equal(new[] { "first.txt", "second.txt", "third.txt" },
                          Find<ListBox>(form, "listBox1").Items.Cast<string>().OrderBy(n => n));

@@ -313,7 +313,8 @@ namespace DORVANEX
                 clnt = new client();
                 try
                 {
-                        clnt.SetUpChannel();
+                        if (ChannelServices.GetChannel("tcp") == null)
+                            clnt.SetUpChannel();
                         clnt.ActivateRemoteObject(textBox1.Text, 8085);
                         // check to be sure we got the Remote Reference
                         if (clnt.proxy == null)
