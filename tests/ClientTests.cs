@@ -66,12 +66,12 @@ namespace DORVANEX
         [Fact]
         public void ConsoleClientListsAndFetchesAssemblyInfo()
         {
-            Process cli = Run("002_DORVANEX", "Client.exe");
+            Process cli = Run("Client", "Client.exe");
             string output = cli.StandardOutput.ReadToEnd();
             Assert.Contains("-- Could not locate server --", output);
 
             StartServer();
-            cli = Run("002_DORVANEX", "Client.exe");
+            cli = Run("Client", "Client.exe");
             output = cli.StandardOutput.ReadToEnd();
             cli.WaitForExit();
             foreach (string file in Directory.GetFiles(Path.Combine(root, "stubs/Server")))
