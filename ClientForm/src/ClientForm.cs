@@ -324,12 +324,9 @@ namespace DORVANEX
                         else
                         {
                             string[] fileNames = clnt.GetAvailableFiles();
-                            string str, strtmp;
                             foreach (string path in fileNames)
                             {
-                                str = path;
-                                strtmp = Path.GetFileName(str);
-                                listBox1.Items.Add(strtmp);
+                                listBox1.Items.Add(Path.GetFileName(path));
                             }
                             connected = true;
                             button3.Enabled = false;
